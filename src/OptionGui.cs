@@ -677,7 +677,7 @@ public static partial class OptionGui {
 		/// the index overwritten, otherwise it is left untouched.
 		/// </summary>
 		public bool CustomMenuApply(ref int index) {
-			if (!PopupCallback.Its(id))
+			if (!PopupCallback.IsForControl(id))
 				return false;
 			index = PopupCallback.GetValue<int>();
 			return true;
@@ -926,6 +926,12 @@ public static partial class OptionGui {
 	/// </summary>
 	public static T objectfield<T>(T value, params StylePack[] options) where T : UnityEngine.Object {
 		return objectfield(value, true, options);
+	}
+	public static T objectfield<T>(T value, bool allowSceneObject, params StylePack[] options) where T : UnityEngine.Object {
+		_actionsBefore(options);
+		var result = EditorGUILayout.ObjectField(value, typeof(T), allowSceneObject, _getOptions(options));
+		_actionsAfter(options);
+		return result as T;
 	}
 	public static bool objectfield<T>(ref T value, bool allowSceneObject, params StylePack[] options) where T : UnityEngine.Object {
 		var result = objectfield(value, allowSceneObject, options);

@@ -1,47 +1,35 @@
 using UnityEngine;
 using UnityEditor;
 using System.IO;
-using welvoza.guru.w3_to_unity.Model;
-using welvoza.guru.w3_to_unity.ModelFormats;
+using xgm.guru.w3_to_unity.Model;
+using xgm.guru.w3_to_unity.ModelFormats;
 using System.Collections.Generic;
 using System.Linq;
 
-public class TestWindow : EditorWindow
+public partial class TestWindow : EditorWindow
 {
-    string pathForMdx = "";
-    string pathForSave = "";
-
-    public static void Open()
-    {
-        GetWindow<TestWindow>(true, "mdx test window", true);
-    }
-
-    public void OnGUI()
-    {
-        pathForMdx = EditorGUILayout.TextField("Path for mdx", pathForMdx);
-        pathForSave = EditorGUILayout.TextField("Path for save", pathForSave);
-
-        if (GUILayout.Button("Save"))
-        {
-            var mesh = MdxToMesh(pathForMdx);
-            AssetDatabase.CreateAsset(mesh, pathForSave);
-        }
-    }
-
+    /// <summary>
+    /// The older name of GetMdxAsMesh.
+    /// </summary>
     public static Mesh MdxToMesh(string path)
     {
-        var mesh = new Mesh();
+        return GetMdxAsMesh(path);
+    }
+
+    /// <summary>
+    /// One mesh per geoset, in the model's order.
+    /// </summary>
+    public static Mesh[] GetMdxAsSubmeshes(string path)
+    {
         var mdx = new CMdx();
         var model = new CModel();
         // The stream closes right after loading; the geosets are read from model afterwards.
         using (var st = new FileStream(path, FileMode.Open))
             mdx.Load("wall", st, model);
 
-        var cis = new List<CombineInstance>();
+        var meshes = new Mesh[model.Geosets.Count];
         foreach (var g in model.Geosets)
         {
-            var ci = new CombineInstance();
-
             var m = new Mesh();
             var imgName = g.Material.Object.Layers[0].Texture.Object.FileName;
             Debug.Log(imgName);
@@ -64,13 +52,8 @@ public class TestWindow : EditorWindow
             // the current vertex array.
             m.triangles = faceIndices.ToArray();
 
-            ci.mesh = m;
-            ci.subMeshIndex = g.ObjectId;
-            cis.Add(ci);
+            meshes[g.ObjectId] = m;
         }
-
-        // Passing false keeps each geoset as its own submesh instead of merging them into one.
-        mesh.CombineMeshes(cis.ToArray(), false);
-        return mesh;
+        return meshes;
     }
 }

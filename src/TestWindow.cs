@@ -4,7 +4,7 @@ using System.IO;
 using UnityEditor;
 using CrystalMpq.DataFormats;
 
-using Model = welvoza.guru.w3_to_unity.Model;
+using Model = xgm.guru.w3_to_unity.Model;
 
 public partial class TestWindow : EditorWindow {
 	public string pathForMdx = string.Empty;

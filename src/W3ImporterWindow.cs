@@ -58,6 +58,14 @@ public partial class W3ImporterWindow : EditorWindow
         return model;
     }
 
+    /// <summary>
+    /// The file names of the model's textures, in the model's order.
+    /// </summary>
+    static List<string> GetTextures(Model.CModel cmodel)
+    {
+        return cmodel.Textures.ConvertAll(x => x.FileName);
+    }
+
     //---------------------------- events ----------------------------//
     void OnEnable()
     {

@@ -78,6 +78,18 @@ namespace System.Monads {
 		}
 	}
 
+	public static class MaybeObject {
+		/// <summary>
+		/// If instance of source class is not null, then return the result of the action.
+		/// </summary>
+		/// <returns>Returns default(TResult) for a null source and the delegate's result otherwise.</returns>
+		public static TResult With<TSource, TResult>(this TSource source, Func<TSource, TResult> action)
+			where TSource : class
+		{
+			return source != null ? action(source) : default(TResult);
+		}
+	}
+
 	public static class MaybeNullable {
 		/// <summary>
 		/// If instance of source class is not null, then execute the action.
