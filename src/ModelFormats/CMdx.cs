@@ -111,7 +111,8 @@ namespace xgm.guru.w3_to_unity.ModelFormats
             ReadSection(reader, r => r.ReadUInt32()); // MATS
             materialId = reader.ReadInt32();
             reader.BaseStream.Position += 8 + 28; // selectionGroup, selectionFlags, extent
-            reader.BaseStream.Position += 28 * reader.ReadUInt32(); // one extent per sequence
+            var sequenceExtents = reader.ReadUInt32();
+            reader.BaseStream.Position += 28 * sequenceExtents;
             ReadTag(reader); // UVAS
             var uvSets = reader.ReadUInt32();
             var uvs = uvSets > 0 ? ReadSection(reader, r => new Vector2(r.ReadSingle(), r.ReadSingle())) : new List<Vector2>();

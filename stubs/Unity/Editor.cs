@@ -96,8 +96,9 @@ namespace UnityEditor {
 			var r = Layout.Next(style, options);
 			if (label == null)
 				return r;
-			GUI.skin.label.Draw(new Rect(r.x, r.y, LabelWidth, r.height), label, (string)null);
-			return new Rect(r.x + LabelWidth, r.y, r.width - LabelWidth, r.height);
+			var labelWidth = Math.Min(LabelWidth, r.width / 2);
+			GUI.skin.label.Draw(new Rect(r.x, r.y, labelWidth, r.height), label, (string)null);
+			return new Rect(r.x + labelWidth, r.y, r.width - labelWidth, r.height);
 		}
 
 		internal static Object Field(Rect r, GUIContent label, Object obj, Type objType) {
