@@ -262,9 +262,9 @@ public static partial class OptionGui {
 	public static bool toggle(bool value, Texture2D tex, GUIStyle style, params StylePack[] options) {
 		return toggle(value, new GUIContent(tex), style, options);
 	}
-	public static bool toggle(bool value, GUIContent content, params StylePack[] options) { return toggle(value, content, GUI.skin.toggle); }
-	public static bool toggle(bool value, string title, params StylePack[] options) { return toggle(value, title, GUI.skin.toggle); }
-	public static bool toggle(bool value, Texture2D texture, params StylePack[] options) { return toggle(value, texture, GUI.skin.toggle); }
+	public static bool toggle(bool value, GUIContent content, params StylePack[] options) { return toggle(value, content, GUI.skin.toggle, options); }
+	public static bool toggle(bool value, string title, params StylePack[] options) { return toggle(value, title, GUI.skin.toggle, options); }
+	public static bool toggle(bool value, Texture2D texture, params StylePack[] options) { return toggle(value, texture, GUI.skin.toggle, options); }
 
 	/// <summary>
 	/// Returns true only when the user changed the value this frame, and writes the new value back
