@@ -35,7 +35,7 @@ namespace xgm.guru.w3_to_unity.ModelFormats
                         while (stream.Position < end)
                         {
                             reader.ReadUInt32(); // replaceableId
-                            var fileName = Encoding.ASCII.GetString(reader.ReadBytes(260)).TrimEnd('\0');
+                            var fileName = Encoding.ASCII.GetString(reader.ReadBytes(260)).Split('\0')[0];
                             reader.ReadUInt32(); // flags
                             model.Textures.Add(new CTexture { FileName = fileName });
                         }

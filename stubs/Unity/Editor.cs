@@ -84,7 +84,7 @@ namespace UnityEditor {
 		public static int IntField(Rect position, int value, GUIStyle style) { return Controls.IntField(position, value, style); }
 		public static float FloatField(Rect position, float value, GUIStyle style) { return Controls.FloatField(position, value, style); }
 		public static Object ObjectField(Rect position, Object obj, Type objType, bool allowSceneObjects) {
-			return EditorGUILayout.Field(position, null, obj, objType);
+			return EditorGUILayout.Field(position, obj, objType);
 		}
 	}
 
@@ -101,7 +101,7 @@ namespace UnityEditor {
 			return new Rect(r.x + labelWidth, r.y, r.width - labelWidth, r.height);
 		}
 
-		internal static Object Field(Rect r, GUIContent label, Object obj, Type objType) {
+		internal static Object Field(Rect r, Object obj, Type objType) {
 			GUIUtility.GetControlID(FocusType.Keyboard);
 			var text = obj == null ? "None" : obj.name;
 			GUI.skin.textField.Draw(r, new GUIContent(text + " (" + objType.Name + ")"), (string)null);
@@ -114,10 +114,10 @@ namespace UnityEditor {
 		public static string TextField(string label, string text, params GUILayoutOption[] options) { return TextField(new GUIContent(label), text, options); }
 
 		public static Object ObjectField(string label, Object obj, Type objType, bool allowSceneObjects, params GUILayoutOption[] options) {
-			return Field(Labelled(new GUIContent(label), GUI.skin.textField, options), null, obj, objType);
+			return Field(Labelled(new GUIContent(label), GUI.skin.textField, options), obj, objType);
 		}
 		public static Object ObjectField(Object obj, Type objType, bool allowSceneObjects, params GUILayoutOption[] options) {
-			return Field(Layout.Next(GUI.skin.textField, options), null, obj, objType);
+			return Field(Layout.Next(GUI.skin.textField, options), obj, objType);
 		}
 
 		public static int IntField(int value, GUIStyle style, params GUILayoutOption[] options) { return Controls.IntField(Layout.Next(style, options), value, style); }
