@@ -52,7 +52,7 @@ namespace UnityEngine {
 
 	public class GUIStyleState {
 		public Color textColor { get; set; }
-		public GUIStyleState Copy() { return new GUIStyleState { textColor = textColor }; }
+		internal GUIStyleState Copy() { return new GUIStyleState { textColor = textColor }; }
 	}
 
 	public class GUIStyle {

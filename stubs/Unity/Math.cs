@@ -88,7 +88,7 @@ namespace UnityEngine {
 	public struct Matrix4x4 {
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
-		public float this[int row, int column] {
+		float this[int row, int column] {
 			get { return Get(row * 4 + column); }
 			set { Set(row * 4 + column, value); }
 		}
