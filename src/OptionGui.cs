@@ -902,7 +902,7 @@ public static partial class OptionGui {
 	#region objectfield
 	public static UnityEngine.Object objectfield(Rect rect, UnityEngine.Object value, bool allowSceneObject, params StylePack[] options) {
 		_actionsBefore(options);
-		var result = EditorGUI.ObjectField(rect, value, value.GetType(), allowSceneObject);
+		var result = EditorGUI.ObjectField(rect, value, value != null ? value.GetType() : typeof(UnityEngine.Object), allowSceneObject);
 		_actionsAfter(options);
 		return result;
 	}
@@ -999,7 +999,7 @@ public static partial class OptionGui {
 		// When no pack by that name exists, the skin style is wrapped as a pack so that it goes
 		// through the same style replacement path.
 		if (css == null) {
-			var style = GUI.skin.GetStyle(packname);
+			var style = GUI.skin.FindStyle(packname);
 			if (style == null)
 				throw new Exception("Отсутствуют пак или стиль с именем '" + packname + "'");
 			css = StylePack.style(style);
@@ -1018,9 +1018,12 @@ public static partial class OptionGui {
 	/// Only on Repaint is the last layout rect reliable, so other events leave the rect unchanged.
 	/// </summary>
 	public static void setLastRect(ref Rect rect) {
-		if (!guievent.repaint)
+		if (!guievent.repaint) {
+			// With no rect stored yet the event is used, so controls do not act on an empty rect
+			// before the first Repaint.
+			if (rect == default(Rect)) Event.current.Use();
 			return;
-		if (rect == default(Rect)) Event.current.Use();
+		}
 		rect = GUILayoutUtility.GetLastRect();
 	}
 

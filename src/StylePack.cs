@@ -1037,11 +1037,12 @@ public sealed class StylePack
     /// Масштабирование относительно точки.
     /// </summary>
     public static StylePack render_scale(float xScale,float yScale,Vector2 point) {
-        // The matrix is captured when the pack is built. After the element, GUI.matrix is set back
-        // to that value, not to whatever it held just before drawing.
+        // The matrix is captured just before the element draws, and GUI.matrix is set back to it
+        // after the element.
         var matrixOld = GUI.matrix;
         StylePack newCss = new StylePack();
         newCss.actionBeforeElement = () => {
+            matrixOld = GUI.matrix;
             GUIUtility.ScaleAroundPivot(new Vector2(xScale,yScale),point);
         };
         newCss.actionAfterElement = () => {
@@ -1053,11 +1054,12 @@ public sealed class StylePack
     /// Масштабирование относительно точки.
     /// </summary>
     public static StylePack render_scale(float scale,Vector2 point) {
-        // This works like the two-axis overload: the restore target is the matrix at creation
-        // time, and the scale is uniform on both axes.
+        // This works like the two-axis overload: the restore target is the matrix just before the
+        // element draws, and the scale is uniform on both axes.
         var matrixOld = GUI.matrix;
         StylePack newCss = new StylePack();
         newCss.actionBeforeElement = () => {
+            matrixOld = GUI.matrix;
             GUIUtility.ScaleAroundPivot(new Vector2(scale,scale),point);
         };
         newCss.actionAfterElement = () => {
@@ -1283,12 +1285,12 @@ public sealed class StylePack
     /// Устанавливает цвет фона для UI-контента.
     /// </summary>
     public static StylePack color_background(Color color) {
-        // The background colour is captured when the pack is created, not when it is drawn. The
-        // after-action restores that creation-time value, even if GUI.backgroundColor has changed
-        // in the meantime.
+        // The background colour is captured just before the element draws, and the after-action
+        // restores it.
         var backColor = GUI.backgroundColor;
         StylePack newCss = new StylePack();
         newCss.actionBeforeElement = () => {
+            backColor = GUI.backgroundColor;
             GUI.backgroundColor = color;
         };
         newCss.actionAfterElement = () => {
@@ -1300,12 +1302,13 @@ public sealed class StylePack
     /// Устанавливает альфа-канал цвета фона для UI-контента.
     /// </summary>
     public static StylePack color_background_alpha(float alpha) {
-        // The RGB values come from the colour captured at creation, and only the alpha is
-        // replaced. For example, with a captured (1,1,1,1) and alpha 0.5, the element draws with
-        // (1,1,1,0.5), and the captured colour is then restored.
+        // The RGB values come from the colour captured just before the element draws, and only the
+        // alpha is replaced. For example, with a captured (1,1,1,1) and alpha 0.5, the element draws
+        // with (1,1,1,0.5), and the captured colour is then restored.
         var backColor = GUI.backgroundColor;
         StylePack newCss = new StylePack();
         newCss.actionBeforeElement = () => {
+            backColor = GUI.backgroundColor;
             GUI.backgroundColor = new Color(backColor.r,backColor.g,backColor.b,alpha);
         };
         newCss.actionAfterElement = () => {

@@ -43,6 +43,8 @@ public partial class TestWindow : EditorWindow {
 			var texture2d = new Texture2D(texture.Width, texture.Height, TextureFormat.ARGB32, true);
 			var bytes = texture.FirstMipmap.ToArray();
 			Debug.Log(bytes.Length);
+			// The first mipmap holds A, R, G, B bytes per pixel.
+			texture2d.SetPixels32(Enumerable.Range(0, bytes.Length / 4).Select(i => new Color32(bytes[i * 4 + 1], bytes[i * 4 + 2], bytes[i * 4 + 3], bytes[i * 4])).ToArray());
 			texture2d.Apply();
 			texture.Dispose();
 			AssetDatabase.CreateAsset(texture2d, pathForPng);
@@ -94,7 +96,7 @@ public partial class TestWindow : EditorWindow {
 
 		// The scene object only served as the prefab template.
 		DestroyImmediate(go);
-		return go;
+		return placeholder;
 	}
 
 	public static Mesh GetMdxAsMesh(string pathForMdx) {

@@ -28,6 +28,7 @@ public class OptionGuiTests : ProjectTest {
 			OptionGui.selection_grid(1, new[] { new GUIContent("x"), new GUIContent("y") }, 2, GUI.skin.button);
 			OptionGui.render("Render", "PreButton");
 			OptionGui.popup(new GUIContent("Popup"), 0, new[] { "a" }, GUI.skin.button);
+			OptionGui.objectfield(new Rect(0, 300, 100, 18), null);
 		});
 		Assert.Equal(new[] {
 			"(0, 0, 50, 18) [button] \"Button\" disabled",
@@ -47,6 +48,7 @@ public class OptionGuiTests : ProjectTest {
 			"(0, 228, 600, 18) [PreButton] \"Render\"",
 			"(0, 246, 600, 18) [button] \"Popup\"",
 			"(0, 246, 600, 18) [button] \"Popup\"",
+			"(0, 300, 100, 18) [textfield] \"None (Object)\"",
 		}, lines);
 	}
 
@@ -54,6 +56,7 @@ public class OptionGuiTests : ProjectTest {
 	public void WrappingPacksUnwindInStackOrder() {
 		var during = new Color();
 		var after = new List<object>();
+		var pivot = StylePack.render_scale(3f, new Vector2(0, 28));
 		var lines = Pass(EventType.Repaint, () => {
 			OptionGui.label("L", StylePack.space(5), StylePack.render_scale(2f), StylePack.enabled(false), StylePack.label("P"),
 				StylePack.color_background(new Color(0, 0, 0)), StylePack.style_action(s => during = GUI.backgroundColor));
@@ -61,15 +64,20 @@ public class OptionGuiTests : ProjectTest {
 			OptionGui.label("Next", StylePack.vertical_centrize(), StylePack.render_scale(3f, new Vector2(0, 28)));
 			OptionGui.label("Inverse", StylePack.render_inverse(), StylePack.render_scale(2f));
 			after.Add(GUI.matrix);
+			OptionGui.begin_matrix(Matrix4x4.Scale(new Vector3(2, 2, 1)));
+			OptionGui.label("Pivot", pivot);
+			after.Add(GUI.matrix);
+			OptionGui.end();
 		});
 		Assert.Equal(new[] {
 			"(0, 0, 100, 18) [label] \"P:\"",
 			"(210, 10, 200, 36) [label] \"L\" disabled",
 			"(0, 28, 1800, 54) [label] \"Next\"",
 			"(0, 23, 300, 9) [label] \"Inverse\"",
+			"(0, 328, 3600, 108) [label] \"Pivot\"",
 		}, lines);
 		Assert.Equal(new Color(0, 0, 0), during);
-		Assert.Equal(new object[] { true, Matrix4x4.identity, Color.white, Matrix4x4.identity }, after);
+		Assert.Equal(new object[] { true, Matrix4x4.identity, Color.white, Matrix4x4.identity, Matrix4x4.Scale(new Vector3(2, 2, 1)) }, after);
 	}
 
 	[Fact]
@@ -248,6 +256,14 @@ public class HelperTests : ProjectTest {
 		var label = new Rect(0, 0, 600, 30);
 		Assert.Equal(new[] { new Rect(), new Rect(), new Rect(), label, new Rect(), label, label, label, label }, rects);
 		Assert.Equal(new[] { EventType.Used, EventType.Repaint, EventType.MouseDown }, types);
+
+		var last = default(Rect);
+		Assert.Equal(2, Pass(EventType.Repaint, () => {
+			OptionGui.label("a");
+			OptionGui.setLastRect(ref last);
+			OptionGui.label("b");
+		}).Length);
+		Assert.Equal(new Rect(0, 0, 600, 18), last);
 	}
 
 	[Fact]

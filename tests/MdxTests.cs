@@ -27,6 +27,7 @@ public class MdxTests : ProjectTest {
 		var mesh = TestWindow.GetMdxAsMesh("Assets/m.mdx");
 		Assert.Equal(2, mesh.subMeshCount);
 		Assert.Equal(mesh.vertices, TestWindow.MdxToMesh("Assets/m.mdx").vertices);
+		Assert.Equal(3f, mesh.vertices[0].y, 4); // rotated, not collapsed by a zero matrix
 
 		var saved = TestWindow.SaveMdxAsMesh("Assets/m.mdx", "Assets/m.asset");
 		var assets = AssetDatabase.LoadAllAssetsAtPath("Assets/m.asset");

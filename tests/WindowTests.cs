@@ -68,7 +68,7 @@ public class WindowTests : ProjectTest {
 
 	[Fact]
 	public void TestMdxSavesTheBlpAsTexture() {
-		File.WriteAllBytes("Assets/t.blp", Files.Blp(2, 3, 0, new byte[4], null, new byte[6]));
+		File.WriteAllBytes("Assets/t.blp", Files.Blp(2, 3, 0, new byte[] { 10, 20, 30, 0 }, null, new byte[6]));
 		var window = Menu("Window/Test Mdx");
 		TypeInto(window, 54, "Assets/t.blp");
 		TypeInto(window, 72, "Assets/t.asset");
@@ -81,6 +81,7 @@ public class WindowTests : ProjectTest {
 		Assert.Equal(2, texture.width);
 		Assert.Equal(3, texture.height);
 		Assert.Contains("size 2x3", File.ReadAllText("Assets/t.asset"));
+		Assert.Contains("pixels: " + string.Join(" ", Enumerable.Repeat("RGBA(30, 20, 10, 255)", 6)), File.ReadAllText("Assets/t.asset"));
 	}
 
 	static string Selected(string[] lines) {

@@ -262,8 +262,10 @@ namespace UnityEditor {
 						+ (renderer != null ? " materials " + renderer.sharedMaterials.Length : string.Empty);
 				}
 			}
-			if (obj is Texture2D texture)
+			if (obj is Texture2D texture) {
 				yield return "  size " + texture.width + "x" + texture.height;
+				yield return "  pixels: " + string.Join(" ", texture.pixels);
+			}
 		}
 	}
 

@@ -129,6 +129,7 @@ namespace UnityEngine {
 			return new[] { button, box, label, toggle, textField, textArea, scrollView, horizontalScrollbar, verticalScrollbar }
 				.Concat(customStyles).FirstOrDefault(x => string.Equals(x.name, styleName, StringComparison.OrdinalIgnoreCase));
 		}
+		public GUIStyle FindStyle(string styleName) { return GetStyle(styleName); }
 
 		static readonly Dictionary<int, GUISkin> builtin = new Dictionary<int, GUISkin>();
 

@@ -57,6 +57,12 @@ namespace UnityEngine {
 		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
 	}
 
+	public struct Color32 {
+		public byte r, g, b, a;
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+
 	public class RectOffset {
 		public int left, right, top, bottom;
 		public RectOffset() { }

@@ -67,6 +67,9 @@ namespace UnityEngine {
 			this.width = width;
 			this.height = height;
 		}
+		/// <summary>Mip level 0's pixels, rows from the bottom; empty until SetPixels32.</summary>
+		internal Color32[] pixels = new Color32[0];
+		public void SetPixels32(Color32[] colors) { pixels = colors; }
 		public void Apply() { }
 	}
 
