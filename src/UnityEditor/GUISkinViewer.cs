@@ -22,8 +22,8 @@ namespace UnityEditor {
 		public void OnGUI() {
 			// Arrow keys are read before any layout and applied only after the whole UI is drawn,
 			// so the list and the property view stay on the same index for this pass.
-			var left = guievent.downKeyIs(KeyCode.UpArrow);
-			var right = guievent.downKeyIs(KeyCode.DownArrow);
+			var up = guievent.downKeyIs(KeyCode.UpArrow);
+			var down = guievent.downKeyIs(KeyCode.DownArrow);
 
 			using (OptionGui.group_horizontal(StylePack.expand_width(true))) {
 				using (OptionGui.group_vertical(StylePack.width(300))) {
@@ -38,7 +38,7 @@ namespace UnityEditor {
 						// Case-insensitive substring match, rebuilt on every OnGUI call, so typing
 						// in Find narrows the list at once.
 						showStyles = styles.Where(x => x.name.IndexOf(find, StringComparison.OrdinalIgnoreCase) != -1).ToArray();
-						using (OptionGui.group_scroll(ref scrollPos, StylePack.control_name("two"))) {
+						using (OptionGui.group_scroll(ref scrollPos, StylePack.control_name("styleList"))) {
 							index = GUILayout.SelectionGrid(index, showStyles.Select(x => x.name).ToArray(), 1, "OL Elem");
 							// A narrower filter can leave index past the end; resetting to 0 keeps
 							// showStyles[index] valid for everything below.
@@ -70,10 +70,10 @@ namespace UnityEditor {
 								DrawStyle(x => x.focused, "focused");
 							}
 
-							// Hovering a preview column focuses the control named "two", the style
-							// list, so the arrow keys keep working.
+							// Hovering a preview column focuses the style list, so the arrow keys keep
+							// working.
 							if (GUILayoutUtility.GetLastRect().Contains(E.current.mousePosition)) {
-								OptionGui.control_focus("two");
+								OptionGui.control_focus("styleList");
 							}
 
 							using (OptionGui.group_vertical(StylePack.expand_width(true))) {
@@ -84,15 +84,15 @@ namespace UnityEditor {
 							}
 
 							if (GUILayoutUtility.GetLastRect().Contains(E.current.mousePosition)) {
-								OptionGui.control_focus("two");
+								OptionGui.control_focus("styleList");
 							}
 						}
 
 						// Every public getter except the GUIStyleState ones, which are already
 						// previewed above; Substring(4) strips "get_".
-						var setters = typeof(GUIStyle).GetMethods().Where(x => x.Name.StartsWith("get_") && x.ReturnType != typeof(GUIStyleState)).ToArray();
-						foreach (var setter in setters) {
-							var text = string.Format("<b>{0}</b>: {1}", setter.Name.Substring(4), setter.Invoke(showStyles[index], null));
+						var getters = typeof(GUIStyle).GetMethods().Where(x => x.Name.StartsWith("get_") && x.ReturnType != typeof(GUIStyleState)).ToArray();
+						foreach (var getter in getters) {
+							var text = string.Format("<b>{0}</b>: {1}", getter.Name.Substring(4), getter.Invoke(showStyles[index], null));
 							GUILayout.Label(text, new GUIStyle("label") { richText = true });
 						}
 					}
@@ -104,7 +104,7 @@ namespace UnityEditor {
 				return;
 			}
 
-			if (left) {
+			if (up) {
 				index--;
 				if (index < 0) {
 					index = 0;
@@ -113,7 +113,7 @@ namespace UnityEditor {
 				Repaint();
 			}
 
-			if (right) {
+			if (down) {
 				index++;
 				if (index >= showStyles.Length) {
 					// Math.Max keeps index at 0 when the filter matches nothing.
