@@ -57,22 +57,21 @@ namespace System.Monads {
 		}
 
 		public static IEnumerable<TSource> Do<TSource>(this IEnumerable<TSource> source, Action<TSource, int> action) {
-			var sourceArry = source as TSource[] ?? (source != null ? source.ToArray() : null);
+			var sourceArray = source as TSource[] ?? (source != null ? source.ToArray() : null);
 			if (source != null) {
 				// Indexes are zero-based positions in the materialized array.
-				foreach (var x in sourceArry.Select((s, i) => new { Source = s, Index = i })) {
+				foreach (var x in sourceArray.Select((s, i) => new { Source = s, Index = i })) {
 					action(x.Source, x.Index);
 				}
 			}
-			return sourceArry;
+			return sourceArray;
 		}
 
 		public static IEnumerable<TResult> With<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, TResult> action) {
 			if (source != null) {
 				// Select is lazy: action runs only when the caller enumerates the result, once per
 				// enumeration. A null source gives null, not an empty sequence.
-				var result = source.Select(action);
-				return result;
+				return source.Select(action);
 			}
 			return null;
 		}
