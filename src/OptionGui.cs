@@ -752,8 +752,7 @@ public static partial class OptionGui {
 
 	#region popup
 	public static int popup(Vector2 position, bool show, int index, string[] variants) {
-		_ControlInfo info;
-		info = new _ControlInfo {
+		var info = new _ControlInfo {
 			rect = new Rect(position.x, position.y, 0, 0)
 		};
 		// A zero-size rect at the given position anchors the menu. This id must be requested on

@@ -21,9 +21,7 @@ public class PopupCallback
     //---------------------------- calculations ----------------------//
     public static void Init(int controlId)
     {
-        var e = new PopupCallback();
-        e.controlId = controlId;
-        instance = e;
+        instance = new PopupCallback { controlId = controlId };
     }
 
     public static bool IsForControl(int controlId)

@@ -601,9 +601,8 @@ public sealed class StylePack
             // TextAnchor values run row*3 + column, from UpperLeft 0 to LowerRight 8. Subtracting
             // value % 3 zeroes the column and keeps the row. For example, MiddleCenter (4) gives 4
             // - 1 = 3, MiddleLeft.
-            var inEnum = -(int)x.alignment % 3;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment % 3;
+            x.alignment = (TextAnchor)((int)x.alignment + offset);
         });
     }
     /// <summary>
@@ -613,9 +612,8 @@ public sealed class StylePack
         return new StylePack(x => {
             // This moves the column to 2 and keeps the row. For example, UpperLeft (0) gives 0 + 2
             // = 2, UpperRight, and LowerCenter (7) gives 7 - 1 + 2 = 8, LowerRight.
-            var inEnum = -(int)x.alignment % 3 + 2;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment % 3 + 2;
+            x.alignment = (TextAnchor)((int)x.alignment + offset);
         });
     }
     /// <summary>
@@ -625,9 +623,8 @@ public sealed class StylePack
         return new StylePack(x => {
             // This moves the row to 1 (steps of 3) and keeps the column. For example, UpperRight
             // (2) gives 2 + 3 = 5, MiddleRight.
-            var inEnum = -(int)x.alignment / 3 + 1;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum * 3);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment / 3 + 1;
+            x.alignment = (TextAnchor)((int)x.alignment + offset * 3);
         });
     }
     /// <summary>
@@ -637,9 +634,8 @@ public sealed class StylePack
         return new StylePack(x => {
             // This moves the column to 1 and keeps the row. For example, LowerRight (8) gives 8 -
             // 2 + 1 = 7, LowerCenter.
-            var inEnum = -(int)x.alignment % 3 + 1;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment % 3 + 1;
+            x.alignment = (TextAnchor)((int)x.alignment + offset);
         });
     }
     /// <summary>
@@ -649,9 +645,8 @@ public sealed class StylePack
         return new StylePack(x => {
             // Integer division gives the row, and subtracting row*3 moves to row 0. For example,
             // LowerCenter (7) gives 7 - 6 = 1, UpperCenter.
-            var inEnum = -(int)x.alignment / 3 * 3;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment / 3 * 3;
+            x.alignment = (TextAnchor)((int)x.alignment + offset);
         });
     }
     /// <summary>
@@ -661,9 +656,8 @@ public sealed class StylePack
         return new StylePack(x => {
             // This moves the row to 2 and keeps the column. For example, UpperLeft (0) gives 0 + 6
             // = 6, LowerLeft, and MiddleRight (5) gives 5 - 3 + 6 = 8.
-            var inEnum = -(int)x.alignment / 3 + 2;
-            TextAnchor outEnum = (TextAnchor)((int)x.alignment + inEnum * 3);
-            x.alignment = outEnum;
+            var offset = -(int)x.alignment / 3 + 2;
+            x.alignment = (TextAnchor)((int)x.alignment + offset * 3);
         });
     }
     /// <summary>
