@@ -26,7 +26,7 @@ public partial class TestWindow : EditorWindow {
 			foreach (var x in result) {
 				Debug.Log(x.GetType());
 			}
-			var gameObject = SaveMdxAsGameObject(pathForMdx, pathForSave);
+			SaveMdxAsGameObject(pathForMdx, pathForSave);
 		}
 		pathForBlp = EditorGUILayout.TextField("Path for blp", pathForBlp);
 		pathForSaveBlp = EditorGUILayout.TextField("Path for save", pathForSaveBlp);
@@ -114,7 +114,7 @@ public partial class TestWindow : EditorWindow {
 		var matrix = new Matrix4x4();
 		// Rotation of -90 degrees about X, with no translation and unit scale; SetTRS overwrites
 		// the zero matrix from new Matrix4x4().
-		matrix.SetTRS(Vector3.zero, Quaternion.Euler(-90f, 0f, 0f), new Vector3(1f, 1f, 1f));
+		matrix.SetTRS(Vector3.zero, Quaternion.Euler(-90f, 0f, 0f), Vector3.one);
 		return matrix;
 	}
 }

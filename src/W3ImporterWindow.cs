@@ -50,9 +50,9 @@ public partial class W3ImporterWindow : EditorWindow
         Model.CModel model = new Model.CModel();
         // FileMode.Open throws if the file is missing. The stream is disposed after Load, so the
         // model must be fully read inside it.
-        using (FileStream Map = new FileStream(path, FileMode.Open))
+        using (FileStream stream = new FileStream(path, FileMode.Open))
         {
-            mdxreader.Load("wall", Map, model);
+            mdxreader.Load("wall", stream, model);
         }
 
         return model;
