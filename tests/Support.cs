@@ -91,7 +91,7 @@ public class GuiHost : EditorWindow {
 	void OnGUI() { gui(); }
 }
 
-/// <summary>Writes the files the jobs read: MDX models, BLP textures, PNG headers.</summary>
+/// <summary>Writes the files the tests read: MDX models, BLP textures, PNG headers.</summary>
 public static class Files {
 	public class Geoset {
 		public Vector3[] positions;
